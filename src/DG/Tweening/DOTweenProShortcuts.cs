@@ -1,7 +1,5 @@
 using DG.Tweening.Core;
-using DG.Tweening.CustomPlugins;
 using DG.Tweening.Plugins;
-using DG.Tweening.Plugins.Core.PathCore;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
 
