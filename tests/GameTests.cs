@@ -1,0 +1,97 @@
+using System.Linq;
+using Obi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameTests
+{
+    /// <summary>Each test starts from a fresh Level_1 scene, set up and past its first launch.</summary>
+    public GameTests()
+    {
+        Host.Unload();
+        SceneManager.requested = null;
+        UI.Data.instance = new UI.Data();
+        GameConfig.instance = new GameConfig();
+        GameManager.isFirstTime = false;
+        Input.touching = false;
+        Level.Build("Level_1");
+        Level.Run(0.1f);
+    }
+
+    [Fact]
+    public void FirstLaunchFadesInAndLoadsTheCurrentLevel()
+    {
+        Host.Unload();
+        GameManager.isFirstTime = true;
+        UI.Data.instance.currentLevel = 3;
+        Level.Build("Level_1");
+        Host.Frame();
+        Assert.True(UI.instance.cover.activeSelf);
+        for (int i = 0; i < 100 && SceneManager.requested == null; i++) Host.Frame();
+        Assert.Equal("Level_3", SceneManager.requested);
+    }
+
+    [Fact]
+    public void LevelSetupPaintsARandomSkinAndShowsTheSnapshot()
+    {
+        GameConfig.MapData skin = GameConfig.instance.data.mapSkin.skins.Single(s => s.skyboxes.Contains(RenderSettings.skybox));
+        Assert.Same(skin.maze, Maze.instance.GetComponent<MeshRenderer>().material);
+        Assert.Contains(Object.FindObjectOfType<ObiParticleRenderer>().particleColor, skin.ballColors);
+        Assert.Equal(Maze.instance.transform.position.z, Object.FindObjectOfType<ObiEmitter>().transform.position.z);
+        MeshRenderer quad = Object.FindObjectOfType<MeshFilter>().GetComponent<MeshRenderer>();
+        Texture snapshot = quad.material.GetTexture("_MainTex");
+        Assert.True(quad.enabled);
+        Assert.Equal((Screen.width, Screen.height), (snapshot.width, snapshot.height));
+        Assert.False(Maze.instance.GetComponent<MeshRenderer>().enabled);
+        Assert.False(UI.instance.cover.activeSelf);
+        Assert.False(FakeCamera.instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DragTurnsTheViewAndGravityFollows()
+    {
+        Transform view = Camera.main.transform;
+        Input.mousePosition = new Vector3(500, 900, 0);
+        Input.touching = true;
+        Level.Run(0.1f);
+        Assert.Equal(Quaternion.identity, view.rotation);
+        Input.mousePosition.x += 30;
+        Level.Frame();
+        Assert.Equal(6f, view.rotation.eulerAngles.z, 3);
+        Assert.Equal(view.up * -9.81f, Physics.gravity);
+        Assert.Equal(Physics.gravity, Object.FindObjectOfType<ObiSolver>().parameters.gravity);
+    }
+
+    [Fact]
+    public void WinOnlyOnceEveryParticleLeftThePlayBox()
+    {
+        ObiSolver solver = Object.FindObjectOfType<ObiSolver>();
+        solver.parameters.gravity = Vector3.zero;
+        solver.UpdateParameters();
+        solver.velocities = new Vector3[solver.maxParticles];
+        for (int i = 1; i < solver.maxParticles; i++) solver.positions[i] = new Vector3(i % 2 == 0 ? 1 : -1, 0, 0);
+        solver.positions[0] = new Vector3(0, -9.9f, 0);
+        Level.Run(1.1f);
+        Assert.True(InputManager.instance.enabled);
+        solver.positions[0] = new Vector3(0, -10, 0);
+        Level.Run(1.1f);
+        Assert.False(InputManager.instance.enabled);
+    }
+
+    [Fact]
+    public void VictoryAdvancesAndShowsTheResultASecondLater()
+    {
+        GameManager.instance.Victory();
+        Assert.Equal((2, 1), (UI.Data.instance.currentLevel, UI.Data.instance.winCount));
+        Assert.False(InputManager.instance.enabled);
+        Assert.False(UI.instance.rewardBtn.activeSelf);
+        Assert.True(GameManager.instance.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Level.Run(0.9f);
+        Assert.False(UI.instance.resultPanel.activeSelf);
+        Level.Run(0.2f);
+        Assert.True(UI.instance.resultPanel.activeSelf);
+    }
+}
