@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Obi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,14 +12,25 @@ public class GameTests
     /// <summary>Each test starts from a fresh Level_1 scene, set up and past its first launch.</summary>
     public GameTests()
     {
-        Host.Unload();
-        SceneManager.requested = null;
         UI.Data.instance = new UI.Data();
         GameConfig.instance = new GameConfig();
         GameManager.isFirstTime = false;
+        Monetization.asked.Clear();
+        SocialManager.instance.ratingRequests = 0;
         Input.touching = false;
-        Level.Build("Level_1");
+        Play();
+    }
+
+    static void Play()
+    {
+        SceneManager.LoadScene("Level_" + UI.Data.instance.currentLevel);
         Level.Run(0.1f);
+    }
+
+    static void Win(bool skipped = false)
+    {
+        Play();
+        GameManager.instance.Victory(skipped);
     }
 
     [Fact]
@@ -93,5 +105,67 @@ public class GameTests
         Assert.False(UI.instance.resultPanel.activeSelf);
         Level.Run(0.2f);
         Assert.True(UI.instance.resultPanel.activeSelf);
+    }
+
+    [Fact]
+    public void SkipAdvancesTheLevelWithNoWinAndNoAd()
+    {
+        UI.Data.instance.currentLevel = 10;
+        for (int i = 0; i < 3; i++) Win(skipped: true);
+        Assert.Equal((13, 0), (UI.Data.instance.currentLevel, UI.Data.instance.winCount));
+        Assert.Empty(Monetization.asked);
+    }
+
+    [Fact]
+    public void AnAdComesOnceAdsFrequencyWinsAreCountedFromRateLevel()
+    {
+        int Ads(int level, int wins, bool removedAds = false)
+        {
+            typeof(GameManager).GetField("adsCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+            Monetization.asked.Clear();
+            UI.Data.instance.currentLevel = level;
+            UI.Data.instance.removedAds = removedAds;
+            for (int i = 0; i < wins; i++) Win();
+            return Monetization.asked.Count;
+        }
+        Assert.Equal(0, Ads(1, 3));
+        Assert.Equal(0, Ads(4, 2));
+        Assert.Equal(1, Ads(4, 3));
+        Assert.Equal(1, Ads(29, 2));
+        Assert.Equal(0, Ads(10, 3, removedAds: true));
+    }
+
+    [Fact]
+    public void RatingIsAskedAtLevelStartOnceWinCountReachesRateLevel()
+    {
+        UI.Data.instance.winCount = 4;
+        Play();
+        Assert.Equal((0, 4), (SocialManager.instance.ratingRequests, UI.Data.instance.winCount));
+        UI.Data.instance.winCount = 5;
+        Play();
+        Assert.Equal((1, 2), (SocialManager.instance.ratingRequests, UI.Data.instance.winCount));
+    }
+
+    [Fact]
+    public void PastTheLastLevelAnotherLevelFrom30IsReplayed()
+    {
+        GameConfig.instance.data.maxLevel = 32;
+        UI.Data.instance.currentLevel = 30;
+        foreach (int next in new[] { 31, 30, 31 })
+        {
+            Win();
+            GameManager.instance.NextLevel();
+            Assert.Equal("Level_" + next, SceneManager.requested);
+        }
+    }
+
+    [Fact]
+    public void PlayerReachedDropsWithEachWinButNotUnder001()
+    {
+        Win();
+        Assert.InRange(UI.Data.instance.playerReached, 0.01f, 99.99f);
+        UI.Data.instance.playerReached = 0.01f;
+        Win();
+        Assert.Equal(0.01f, UI.Data.instance.playerReached);
     }
 }
