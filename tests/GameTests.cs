@@ -1,4 +1,5 @@
 using System.Linq;
+using DG.Tweening;
 using System.Reflection;
 using Obi;
 using UnityEngine;
@@ -167,5 +168,22 @@ public class GameTests
         UI.Data.instance.playerReached = 0.01f;
         Win();
         Assert.Equal(0.01f, UI.Data.instance.playerReached);
+    }
+
+    [Fact]
+    public void DOSpiralMovesTheTargetAlongASpiral()
+    {
+        Transform target = new GameObject().transform;
+        Vector3 start = target.localPosition = new Vector3(1, 2, 3);
+        target.DOSpiral(1, Vector3.zero, speed: 0);
+        Level.Run(0.3f);
+        float distance = (target.localPosition - start).magnitude;
+        Level.Run(0.3f);
+        Assert.Equal(3, target.localPosition.z, 4);
+        Assert.InRange(distance, 0.25f, (target.localPosition - start).magnitude - 0.25f);
+        Rigidbody body = new GameObject().AddComponent<Rigidbody>();
+        body.DOSpiral(1, Vector3.up, depth: 2);
+        Level.Run(1);
+        Assert.Equal(2, body.position.y, 4);
     }
 }
