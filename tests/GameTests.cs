@@ -1,6 +1,6 @@
 using System.Linq;
-using DG.Tweening;
 using System.Reflection;
+using DG.Tweening;
 using Obi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
