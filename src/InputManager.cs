@@ -6,7 +6,7 @@ public class InputManager : ZALVALIX.Singleton<InputManager>
     public float rotateSpeed;
     private Vector3 lastPos;
 
-    private void FixedUpdate()
+    private void Update()
     {
         Rotator();
     }

@@ -296,8 +296,9 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours() => GameObject.scene.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
         static bool Live(MonoBehaviour b) => b.gameObject.activeSelf && GameObject.scene.Contains(b.gameObject);
 
-        /// <summary>One frame: Start where due, FixedUpdate, Update, tweens, then coroutines whose wait is over.</summary>
-        public static void Frame()
+        /// <summary>One frame: Start where due, FixedUpdate (unless no physics step falls in it), Update, tweens, then
+        /// coroutines whose wait is over.</summary>
+        public static void Frame(bool physicsStep = true)
         {
             foreach (MonoBehaviour b in Behaviours())
                 if (!b.started && b.enabled && Live(b))
@@ -305,7 +306,7 @@ namespace UnityEngine
                     b.started = true;
                     if (b.Call("Start") is IEnumerator routine) b.StartCoroutine(routine);
                 }
-            foreach (string method in new[] { "FixedUpdate", "Update" })
+            foreach (string method in physicsStep ? new[] { "FixedUpdate", "Update" } : new[] { "Update" })
                 foreach (MonoBehaviour b in Behaviours())
                     if (b.started && b.enabled && Live(b)) b.Call(method);
             onFrame?.Invoke();

@@ -76,6 +76,13 @@ public class GameTests
         Assert.Equal(6f, view.rotation.eulerAngles.z, 3);
         Assert.Equal(view.up * -9.81f, Physics.gravity);
         Assert.Equal(Physics.gravity, Object.FindObjectOfType<ObiSolver>().parameters.gravity);
+        Input.touching = false;
+        Host.Frame(physicsStep: false);
+        Input.touching = true;
+        Input.mousePosition.x += 100;
+        Host.Frame(physicsStep: false);
+        Level.Frame();
+        Assert.Equal(6f, view.rotation.eulerAngles.z, 3);
     }
 
     [Fact]
