@@ -58,7 +58,6 @@ public class Maze : ZALVALIX.Singleton<Maze>
     {
         Debug.Log("Init");
 
-        MeshRenderer mr = GetComponent<MeshRenderer>();
         MeshRenderer qr = new GameObject().AddComponent<MeshRenderer>();
         MeshFilter mf = qr.gameObject.AddComponent<MeshFilter>();
 
