@@ -146,10 +146,10 @@ public class Maze : ZALVALIX.Singleton<Maze>
 
         return m;
     }
-    private void InputManager_OnInputRotate(Vector2 obj)
+    private void InputManager_OnInputRotate(Vector2 delta)
     {
         // Only the x part of the drag is used: the camera rolls about the maze's forward axis.
-        Vector3 deltaXRotate = transform.forward * obj.x * Time.fixedDeltaTime;
+        Vector3 deltaXRotate = transform.forward * delta.x * Time.fixedDeltaTime;
         mainCamera.transform.Rotate(deltaXRotate);
 
         // Gravity follows the camera's up vector, scaled by startGravity.y (−9.81), so "down"
